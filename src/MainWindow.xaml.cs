@@ -33,7 +33,14 @@ namespace NordVPN_IP_API
             }
             catch (Exception)
             {
-                IPBox.Text = GetLocalIPAddress();
+                try
+                {
+                    IPBox.Text = GetLocalIPAddress();
+                }
+                catch (Exception)
+                {
+                    // No IPv4 address either: the IP box stays empty for the user to fill in.
+                }
             }
 
             // Create a directory in which to store map plugins
@@ -99,7 +106,7 @@ namespace NordVPN_IP_API
                     return ip.ToString();
                 }
             }
-            // Only reached when no IPv4 address exists; the constructor does not catch this.
+            // Only reached when no IPv4 address exists; the constructor catches this.
             throw new Exception("No network adapters with an IPv4 address in the system!");
         }
 
@@ -110,8 +117,9 @@ namespace NordVPN_IP_API
 
         private void IPBox_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            // Cancelling first keeps a stale reply from landing after a newer one, since WebClient
-            // allows one request at a time and would throw otherwise.
+            // Cancelling first keeps a stale reply from landing after a newer one. WebClient allows
+            // one request at a time, so while the cancelled one winds down the new one throws here
+            // and Client_DownloadStringCompleted starts it instead.
             Client.CancelAsync();
 
 			try
@@ -138,6 +146,13 @@ namespace NordVPN_IP_API
 
         private void Client_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
+			// The client is free again: look up the address that replaced the cancelled one
+			if (e.Cancelled)
+			{
+				IPBox_TextChanged(IPBox, null);
+				return;
+			}
+
 			try
 			{
 				Result = new NordVPNResult(Regex.Unescape(e.Result));
