@@ -45,11 +45,11 @@ namespace NordVPN_IP_API
         {
             try
             {
-                // The pattern takes the text after the quoted key up to the first comma or closing
-                // brace, then strips quotes and colons, so values holding a comma are cut short
-                // and colons inside a value are lost. A missing key yields an empty string, not
-                // "Unknown"; only a regex exception gives "Unknown".
-                return Regex.Match(_json, "\"" + val + "\\s?\"\\s?(.*?)(,|})").Groups[1].Value.Replace("\"", "").Replace(":", "");
+                // The pattern takes the quoted string after the key, or else the text up to the first
+                // comma or closing brace, then strips quotes and colons, so colons inside a value
+                // are lost. A missing key yields an empty string, not "Unknown"; only a regex
+                // exception gives "Unknown".
+                return Regex.Match(_json, "\"" + val + "\\s?\"\\s?(:\\s?\"[^\"]*\"|.*?)(,|})").Groups[1].Value.Replace("\"", "").Replace(":", "");
             }
             catch
             {

@@ -33,7 +33,8 @@ namespace NordVPN_IP_API.Tests
         [Fact]
         public void EachKeyTakesItsOwnValueAndAMissingKeyIsEmpty()
         {
-            var reply = "{\"ip_address\":\"203.0.113.2\",\"ip\":\"203.0.113.1\",\"country_code\":\"FR\",\"country\":\"France\"}";
+            var reply = "{\"ip_address\":\"203.0.113.2\",\"ip\":\"203.0.113.1\",\"country_code\":\"FR\",\"country\":\"France\","
+                + "\"isp\":\"Example, Inc.\"}";
 
             var result = new NordVPNResult(reply);
 
@@ -41,6 +42,7 @@ namespace NordVPN_IP_API.Tests
             Assert.Equal("203.0.113.1", result.IP);
             Assert.Equal("FR", result.CountryCode);
             Assert.Equal("France", result.Country);
+            Assert.Equal("Example, Inc.", result.ISP);
             Assert.Equal("", result.City);
         }
     }
