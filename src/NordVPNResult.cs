@@ -41,7 +41,7 @@ namespace NordVPN_IP_API
             CountryCode = GetValue("country_code");
         }
 
-        private string GetValue(string val)
+        private string GetValue(string key)
         {
             try
             {
@@ -49,7 +49,7 @@ namespace NordVPN_IP_API
                 // comma or closing brace, then strips quotes and colons, so colons inside a value
                 // are lost. A missing key yields an empty string, not "Unknown"; only a regex
                 // exception gives "Unknown".
-                return Regex.Match(_json, "\"" + val + "\\s?\"\\s?(:\\s?\"[^\"]*\"|.*?)(,|})").Groups[1].Value.Replace("\"", "").Replace(":", "");
+                return Regex.Match(_json, "\"" + key + "\\s?\"\\s?(:\\s?\"[^\"]*\"|.*?)(,|})").Groups[1].Value.Replace("\"", "").Replace(":", "");
             }
             catch
             {
