@@ -137,10 +137,9 @@ namespace NordVPN_IP_API
 			var PluginFiles = Directory.GetFiles("MapPlugins", "*.js");
 			foreach (var path in PluginFiles)
 			{
-				var Text = File.ReadAllText(path, Encoding.UTF8);
 				// Scripts run in file-system order and are not awaited, so their completion order
 				// is not fixed.
-				Map.ExecuteScriptAsync(Text);
+				Map.ExecuteScriptAsync(File.ReadAllText(path, Encoding.UTF8));
 			}
 		}
 
@@ -179,9 +178,7 @@ namespace NordVPN_IP_API
 				var LR = $"{Result.Longitude},{Result.Latitude}";
 				var marker = $"{Result.Latitude},{Result.Longitude}";
 
-				Uri url = new Uri($"https://www.openstreetmap.org/export/embed.html?bbox={UL},{LR}&layer={layer}&marker={marker}");
-
-				Map.Source = url;
+				Map.Source = new Uri($"https://www.openstreetmap.org/export/embed.html?bbox={UL},{LR}&layer={layer}&marker={marker}");
 			}
 			catch { }
 		}
